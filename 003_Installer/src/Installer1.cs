@@ -1,0 +1,116 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Configuration.Install;
+using Microsoft.Win32;
+using System.Windows.Forms;
+
+namespace Installer
+{
+	[RunInstaller(true)]
+	public class Installer1 : System.Configuration.Install.Installer
+	{
+		private System.ComponentModel.Container components = null;
+
+		public Installer1()
+		{
+			InitializeComponent();
+		}
+
+		protected override void Dispose( bool disposing )
+		{
+			if( disposing )
+			{
+				if(components != null)
+				{
+					components.Dispose();
+				}
+			}
+			base.Dispose( disposing );
+		}
+
+		#region Component Designer generated code
+		/// <summary>
+		/// This installer method gets called by the "Installer" service.
+		/// </summary>
+		/// <param name="stateSaver"></param>
+		public override void Install(IDictionary stateSaver)
+		{
+			try
+			{
+				Installer.frmProcess pInstanceOfProcessFrm = Installer.frmProcess.SingleTon ();
+				pInstanceOfProcessFrm.ShowDialog();
+
+				RegEntry ();
+			}
+			catch(Exception )
+			{
+			}
+		}
+
+		private void InfoMessage(string strMessage)
+		{
+			MessageBox.Show((IWin32Window) null, strMessage, null, MessageBoxButtons.OK, MessageBoxIcon.Information);
+		}
+
+		#region  Registry related methods
+		public void RegEntry()
+		{
+			int version = 0;
+
+			try 
+			{
+				RegistryKey microsoftRegistryKey =   Registry.LocalMachine.OpenSubKey("Software",true).OpenSubKey ("Vista",true);
+				// installed date
+				microsoftRegistryKey.SetValue("Date",Encryption((System.DateTime.Now.ToFileTime()).ToString()));
+				microsoftRegistryKey.SetValue("Version",Encryption(version.ToString()));
+			}
+			catch {}
+		}
+	
+		private string Encryption (string strToEncrypt)
+		{
+			byte[]ba	= System.Text.Encoding.BigEndianUnicode.GetBytes(strToEncrypt);
+			return Convert.ToBase64String(ba);
+		}
+		#endregion
+
+		#region Uninstall
+		public override void Uninstall(IDictionary savedState)
+		{
+			try
+			{
+				// Remove Vista from Startup
+				RegistryKey microsoftRegistryKey1 =   Registry.LocalMachine.OpenSubKey("SOFTWARE",true).OpenSubKey ("Microsoft" , true).OpenSubKey("Windows",true).OpenSubKey("CurrentVersion",true).OpenSubKey("Run" , true);
+				RegistryKey vistaEntry = Registry.LocalMachine.OpenSubKey("SOFTWARE",true).OpenSubKey ("Vista" , true);
+				microsoftRegistryKey1.DeleteValue ("VistaAgent" , false);
+
+				vistaEntry.DeleteValue ("Date" , false);
+				vistaEntry.DeleteValue ("Version" , false);
+				microsoftRegistryKey1.Close();
+				vistaEntry.Close();
+				// Remove default login entry
+
+				RegistryKey microsoftRegistryKey =   Registry.LocalMachine.OpenSubKey("SOFTWARE",true).OpenSubKey ("Microsoft",true).OpenSubKey("Windows NT",true).OpenSubKey("CurrentVersion",true).OpenSubKey("Winlogon",true);
+				microsoftRegistryKey.DeleteSubKey ("DefaultPassword");
+				microsoftRegistryKey.DeleteValue ("DefaultPassword", false);
+				microsoftRegistryKey.SetValue ("AutoAdminLogon","0");
+				microsoftRegistryKey.Close ();
+				
+			}
+			catch {}
+		}
+		#endregion
+		#endregion
+
+		private void InitializeComponent()
+		{
+			this.BeforeInstall += new System.Configuration.Install.InstallEventHandler(this.Installer1_BeforeInstall);
+		}
+
+		private void Installer1_BeforeInstall(object sender, System.Configuration.Install.InstallEventArgs e)
+		{
+
+		}
+	}
+}
