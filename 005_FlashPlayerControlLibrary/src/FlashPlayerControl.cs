@@ -4,7 +4,7 @@ using System.Security;
 
 namespace FlashPlayerControlLibrary
 {
-    public partial class FlashPlayerControl : Control
+    public unsafe partial class FlashPlayerControl : Control
     {
         /// <summary>
         /// Process-wide flag shared by every instance: 0 until the native window class has been
@@ -67,52 +67,52 @@ namespace FlashPlayerControlLibrary
             // Every member that reads Handle forces creation of the window if it does not exist
             // yet. Handle.ToInt32() throws OverflowException on 64-bit processes when the handle
             // value exceeds the int range.
-            Native.FPC_SetZoomRect(Handle.ToInt32(), left, top, right, bottom);
+            Native.FPC_SetZoomRect((HWND__*)Handle.ToInt32(), left, top, right, bottom);
         }
         
         public void FlashMethod_Zoom(int factor)
         {
-            Native.FPC_Zoom(Handle.ToInt32(), factor);
+            Native.FPC_Zoom((HWND__*)Handle.ToInt32(), factor);
         }
 
         public void FlashMethod_Pan(int x, int y, int mode)
         {
-            Native.FPC_Pan(Handle.ToInt32(), x, y, mode);
+            Native.FPC_Pan((HWND__*)Handle.ToInt32(), x, y, mode);
         }
 
         public void FlashMethod_Play()
         {
-            Native.FPC_Play(Handle.ToInt32());
+            Native.FPC_Play((HWND__*)Handle.ToInt32());
         }
 
         public void FlashMethod_Stop()
         {
-            Native.FPC_Stop(Handle.ToInt32());
+            Native.FPC_Stop((HWND__*)Handle.ToInt32());
         }
 
         public void FlashMethod_Back()
         {
-            Native.FPC_Back(Handle.ToInt32());
+            Native.FPC_Back((HWND__*)Handle.ToInt32());
         }
 
         public void FlashMethod_Forward()
         {
-            Native.FPC_Forward(Handle.ToInt32());
+            Native.FPC_Forward((HWND__*)Handle.ToInt32());
         }
 
         public void FlashMethod_Rewind()
         {
-            Native.FPC_Rewind(Handle.ToInt32());
+            Native.FPC_Rewind((HWND__*)Handle.ToInt32());
         }
 
         public void FlashMethod_StopPlay()
         {
-            Native.FPC_StopPlay(Handle.ToInt32());
+            Native.FPC_StopPlay((HWND__*)Handle.ToInt32());
         }
 
         public void FlashMethod_GotoFrame(int FrameNum)
         {
-            Native.FPC_GotoFrame(Handle.ToInt32(), FrameNum);
+            Native.FPC_GotoFrame((HWND__*)Handle.ToInt32(), FrameNum);
         }
 
         /// <summary>
@@ -123,7 +123,7 @@ namespace FlashPlayerControlLibrary
         {
             set
             {
-                Native.FPC_PutPlaying(Handle.ToInt32(), value);
+                Native.FPC_PutPlaying((HWND__*)Handle.ToInt32(), value);
             }
         }
 
@@ -153,7 +153,7 @@ namespace FlashPlayerControlLibrary
         {
             set
             {
-                Native.FPC_PutQuality(Handle.ToInt32(), value);
+                Native.FPC_PutQuality((HWND__*)Handle.ToInt32(), value);
             }
         }
 
@@ -161,7 +161,7 @@ namespace FlashPlayerControlLibrary
         {
             set
             {
-                Native.FPC_PutScaleMode(Handle.ToInt32(), value);
+                Native.FPC_PutScaleMode((HWND__*)Handle.ToInt32(), value);
             }
         }
 
@@ -169,7 +169,7 @@ namespace FlashPlayerControlLibrary
         {
             set
             {
-                Native.FPC_PutAlignMode(Handle.ToInt32(), value);
+                Native.FPC_PutAlignMode((HWND__*)Handle.ToInt32(), value);
             }
         }
 
@@ -177,7 +177,7 @@ namespace FlashPlayerControlLibrary
         {
             set
             {
-                Native.FPC_PutBackgroundColor(Handle.ToInt32(), value);
+                Native.FPC_PutBackgroundColor((HWND__*)Handle.ToInt32(), value);
             }
         }
 
@@ -185,7 +185,7 @@ namespace FlashPlayerControlLibrary
         {
             set
             {
-                Native.FPC_PutLoop(Handle.ToInt32(), value);
+                Native.FPC_PutLoop((HWND__*)Handle.ToInt32(), value);
             }
         }
 
@@ -193,7 +193,7 @@ namespace FlashPlayerControlLibrary
         {
             set
             {
-                Native.FPC_PutFrameNum(Handle.ToInt32(), value);
+                Native.FPC_PutFrameNum((HWND__*)Handle.ToInt32(), value);
             }
         }
 
@@ -201,7 +201,7 @@ namespace FlashPlayerControlLibrary
         {
             set
             {
-                Native.FPC_PutMenu(Handle.ToInt32(), value);
+                Native.FPC_PutMenu((HWND__*)Handle.ToInt32(), value);
             }
         }
 
@@ -209,7 +209,7 @@ namespace FlashPlayerControlLibrary
         {
             set
             {
-                Native.FPC_PutDeviceFont(Handle.ToInt32(), value);
+                Native.FPC_PutDeviceFont((HWND__*)Handle.ToInt32(), value);
             }
         }
 
@@ -217,7 +217,7 @@ namespace FlashPlayerControlLibrary
         {
             set
             {
-                Native.FPC_PutEmbedMovie(Handle.ToInt32(), value);
+                Native.FPC_PutEmbedMovie((HWND__*)Handle.ToInt32(), value);
             }
         }
 

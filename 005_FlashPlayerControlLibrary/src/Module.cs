@@ -9,7 +9,7 @@ namespace FlashPlayerControlLibrary
     /// This holds the native entry points for the player, together with hand-written helpers for
     /// _bstr_t and _variant_t. All of them work on raw pointers with 32-bit layout assumptions.
     /// </summary>
-    internal unsafe class Module
+    internal unsafe class Native
     {
 
         /// <summary>
@@ -21,6 +21,7 @@ namespace FlashPlayerControlLibrary
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int SendMessageA(HWND__* p0, uint p1, uint p2, int p3);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int RegisterFlashWindowClass();
@@ -49,42 +50,52 @@ namespace FlashPlayerControlLibrary
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern void* @new(uint p0);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_SetZoomRect(HWND__* p0, int p1, int p2, int p3, int p4);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_Zoom(HWND__* p0, int p1);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_Pan(HWND__* p0, int p1, int p2, int p3);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_Play(HWND__* p0);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_Stop(HWND__* p0);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_Back(HWND__* p0);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_Forward(HWND__* p0);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_Rewind(HWND__* p0);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_StopPlay(HWND__* p0);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_GotoFrame(HWND__* p0, int p1);
@@ -93,6 +104,7 @@ namespace FlashPlayerControlLibrary
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_CurrentFrame(HWND__* p0, int* p1);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_IsPlaying(HWND__* p0, short* p1);
@@ -117,6 +129,7 @@ namespace FlashPlayerControlLibrary
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_GetTotalFrames(HWND__* p0, int* p1);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_PutPlaying(HWND__* p0, short p1);
@@ -125,14 +138,17 @@ namespace FlashPlayerControlLibrary
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_GetPlaying(HWND__* p0, short* p1);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_PutQuality(HWND__* p0, int p1);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_GetQuality(HWND__* p0, int* p1);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_PutScaleMode(HWND__* p0, int p1);
@@ -141,6 +157,7 @@ namespace FlashPlayerControlLibrary
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_GetScaleMode(HWND__* p0, int* p1);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_PutAlignMode(HWND__* p0, int p1);
@@ -149,6 +166,7 @@ namespace FlashPlayerControlLibrary
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_GetAlignMode(HWND__* p0, int* p1);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_PutBackgroundColor(HWND__* p0, int p1);
@@ -157,6 +175,7 @@ namespace FlashPlayerControlLibrary
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_GetBackgroundColor(HWND__* p0, int* p1);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_PutLoop(HWND__* p0, short p1);
@@ -169,10 +188,12 @@ namespace FlashPlayerControlLibrary
         /// The string getters that take a ushort* and a uint* appear to use a buffer plus a length
         /// in/out argument. The buffer must be sized to the length passed in.
         /// </summary>
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_GetMovieW(HWND__* p0, ushort* p1, uint* p2);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_PutFrameNum(HWND__* p0, int p1);
@@ -189,6 +210,7 @@ namespace FlashPlayerControlLibrary
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_GetSAlignW(HWND__* p0, ushort* p1, uint* p2);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_PutMenu(HWND__* p0, short p1);
@@ -213,6 +235,7 @@ namespace FlashPlayerControlLibrary
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_GetScaleW(HWND__* p0, ushort* p1, uint* p2);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_PutDeviceFont(HWND__* p0, short p1);
@@ -221,6 +244,7 @@ namespace FlashPlayerControlLibrary
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_GetDeviceFont(HWND__* p0, short* p1);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_PutEmbedMovie(HWND__* p0, short p1);
@@ -264,18 +288,22 @@ namespace FlashPlayerControlLibrary
         /// <summary>
         /// This returns the version as a packed unsigned integer. The encoding is not shown here.
         /// </summary>
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern uint GetInstalledFlashVersion();
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern uint GetUsingFlashVersion();
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern void FPCSetAudioEnabled(int p0);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPCGetAudioEnabled();
@@ -292,6 +320,7 @@ namespace FlashPlayerControlLibrary
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_TGetPropertyAsNumberW(HWND__* p0, ushort* p1, int p2, double* p3);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_PutMovieW(HWND__* p0, ushort* p1);
@@ -340,6 +369,7 @@ namespace FlashPlayerControlLibrary
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_PutMovieDataW(HWND__* p0, ushort* p1);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_LoadMovieW(HWND__* p0, int p1, ushort* p2);
@@ -380,6 +410,7 @@ namespace FlashPlayerControlLibrary
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_TSetPropertyW(HWND__* p0, ushort* p1, int p2, ushort* p3);
 
+        [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         public static extern int FPC_TGetPropertyW(HWND__* p0, ushort* p1, int p2, ushort* p3, uint* p4);
