@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using FlashPlayerControlLibrary;
 using Xunit;
@@ -96,6 +97,63 @@ namespace Tests
             FlashPlayerControl.SetAudioEnabled(true);
             Assert.Equal(1, Native.FPCGetAudioEnabled());
             Assert.True(FlashPlayerControl.GetAudioEnabled());
+        }
+
+        // Delivers a notification as the player's parent reflects it back to the control.
+        void Notify(void* notification, int code)
+        {
+            ((tagNMHDR*)notification)->code = code;
+            Message message = Message.Create(player.Handle, 0x204E, IntPtr.Zero, (IntPtr)notification);
+            player.WindowTarget.OnMessage(ref message);
+        }
+
+        [Fact]
+        public void ReadyStateChangeProgressAndFSCommandRaiseTheirEvents()
+        {
+            int state = 0, percent = 0;
+            string command = null, args = null;
+            player.OnReadyStateChange += newState => state = newState;
+            player.OnProgress += percentDone => percent = percentDone;
+            player.OnFSCommand += (c, a) => { command = c; args = a; };
+
+            NMReadyStateChange ready = new NMReadyStateChange { newState = 4 };
+            Notify(&ready, FPCN.ReadyStateChange);
+            NMProgress progress = new NMProgress { percentDone = 60 };
+            Notify(&progress, FPCN.Progress);
+            fixed (char* c = "fullscreen")
+            fixed (char* a = "true")
+            {
+                NMFSCommand fscommand = new NMFSCommand { command = (ushort*)c, args = (ushort*)a };
+                Notify(&fscommand, FPCN.FSCommand);
+            }
+
+            Assert.Equal(4, state);
+            Assert.Equal(60, percent);
+            Assert.Equal("fullscreen", command);
+            Assert.Equal("true", args);
+        }
+
+        [Theory]
+        [InlineData(new byte[] { 1, 2, 3, 250 })]
+        [InlineData(null)]
+        public void LoadExternalResourceHandsTheStreamsBytesToThePlayer(byte[] resource)
+        {
+            string asked = null;
+            player.OnLoadExternalResource += path => { asked = path; return resource == null ? null : new MemoryStream(resource); };
+
+            NMLoadExternalResource info = new NMLoadExternalResource();
+            fixed (char* path = "images/logo.png")
+            {
+                info.relativePath = (ushort*)path;
+                Notify(&info, FPCN.LoadExternalResource);
+            }
+
+            Assert.Equal("images/logo.png", asked);
+            byte[] data = new byte[info.size];
+            if (info.data != null)
+                Marshal.Copy((IntPtr)info.data, data, 0, data.Length);
+            Marshal.FreeHGlobal((IntPtr)info.data);
+            Assert.Equal(resource ?? new byte[0], data);
         }
     }
 }

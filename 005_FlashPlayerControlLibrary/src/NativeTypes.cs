@@ -57,4 +57,47 @@ namespace FlashPlayerControlLibrary
     {
         public int pNMHDR;
     }
+
+    /// <summary>
+    /// The notification codes that the player sends its window's parent with WM_NOTIFY, in
+    /// tagNMHDR.code; each notification's data follows its header.
+    /// </summary>
+    public static class FPCN
+    {
+        public const int ReadyStateChange = -1001;
+        public const int Progress = -1002;
+        public const int FSCommand = -1003;
+        public const int LoadExternalResource = -1004;
+    }
+
+    public struct NMReadyStateChange
+    {
+        public tagNMHDR hdr;
+        public int newState;
+    }
+
+    public struct NMProgress
+    {
+        public tagNMHDR hdr;
+        public int percentDone;
+    }
+
+    public unsafe struct NMFSCommand
+    {
+        public tagNMHDR hdr;
+        public ushort* command;
+        public ushort* args;
+    }
+
+    /// <summary>
+    /// The control fills data and size with the resource, in memory from LocalAlloc that the
+    /// player frees with LocalFree; it leaves them zero when there is no resource.
+    /// </summary>
+    public unsafe struct NMLoadExternalResource
+    {
+        public tagNMHDR hdr;
+        public ushort* relativePath;
+        public void* data;
+        public uint size;
+    }
 }
