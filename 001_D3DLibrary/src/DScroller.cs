@@ -219,7 +219,7 @@ namespace D3DLibrary {
 				SizeF size = pictureBoxGraphics.MeasureString(this.scrollMessage, this.font);
 				this.scrollMessageLength = (int) size.Width;
 
-				pictureBoxGraphics = null;
+				pictureBoxGraphics.Dispose();
 			} catch (Exception ex) {
 				// If measuring fails, the length is estimated as characters times font size. For
 				// example, 10 characters at size 12 give 120.
