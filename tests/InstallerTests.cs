@@ -121,15 +121,19 @@ namespace Tests
             Assert.Equal("/opt/vista/Vista.exe /play", Value(Run, "VistaAgent"));
         }
 
-        [Fact]
-        public void UninstallRemovesTheEntriesAndTurnsAutoLoginOff()
+        // Setup leaves a DefaultPassword subkey beside the value; Windows' own auto-login setup doesn't.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void UninstallRemovesTheEntriesAndTurnsAutoLoginOff(bool passwordSubKey)
         {
             Registry.LocalMachine.OpenSubKey(Run, true).SetValue("VistaAgent", "/opt/vista/Vista.exe /play");
             RegistryKey vista = Registry.LocalMachine.OpenSubKey(@"Software\Vista", true);
             vista.SetValue("Date", "x");
             vista.SetValue("Version", "x");
             RegistryKey winlogon = Registry.LocalMachine.OpenSubKey(Winlogon, true);
-            winlogon.CreateSubKey("DefaultPassword");
+            if (passwordSubKey)
+                winlogon.CreateSubKey("DefaultPassword");
             winlogon.SetValue("DefaultPassword", "secret");
             winlogon.SetValue("AutoAdminLogon", "1");
 

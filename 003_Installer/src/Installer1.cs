@@ -45,6 +45,7 @@ namespace Installer
 			}
 			catch(Exception )
 			{
+				throw;
 			}
 		}
 
@@ -60,12 +61,13 @@ namespace Installer
 
 			try 
 			{
-				RegistryKey microsoftRegistryKey =   Registry.LocalMachine.OpenSubKey("Software",true).OpenSubKey ("Vista",true);
+				RegistryKey microsoftRegistryKey =   Registry.LocalMachine.OpenSubKey(@"Software\Vista",true);
 				// installed date
 				microsoftRegistryKey.SetValue("Date",Encryption((System.DateTime.Now.ToFileTime()).ToString()));
 				microsoftRegistryKey.SetValue("Version",Encryption(version.ToString()));
+				microsoftRegistryKey.Close();
 			}
-			catch {}
+			catch { throw; }
 		}
 	
 		private string Encryption (string strToEncrypt)
@@ -81,8 +83,8 @@ namespace Installer
 			try
 			{
 				// Remove Vista from Startup
-				RegistryKey microsoftRegistryKey1 =   Registry.LocalMachine.OpenSubKey("SOFTWARE",true).OpenSubKey ("Microsoft" , true).OpenSubKey("Windows",true).OpenSubKey("CurrentVersion",true).OpenSubKey("Run" , true);
-				RegistryKey vistaEntry = Registry.LocalMachine.OpenSubKey("SOFTWARE",true).OpenSubKey ("Vista" , true);
+				RegistryKey microsoftRegistryKey1 =   Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run" , true);
+				RegistryKey vistaEntry = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Vista" , true);
 				microsoftRegistryKey1.DeleteValue ("VistaAgent" , false);
 
 				vistaEntry.DeleteValue ("Date" , false);
@@ -91,8 +93,8 @@ namespace Installer
 				vistaEntry.Close();
 				// Remove default login entry
 
-				RegistryKey microsoftRegistryKey =   Registry.LocalMachine.OpenSubKey("SOFTWARE",true).OpenSubKey ("Microsoft",true).OpenSubKey("Windows NT",true).OpenSubKey("CurrentVersion",true).OpenSubKey("Winlogon",true);
-				microsoftRegistryKey.DeleteSubKey ("DefaultPassword");
+				RegistryKey microsoftRegistryKey =   Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion\Winlogon",true);
+				microsoftRegistryKey.DeleteSubKey ("DefaultPassword", false);
 				microsoftRegistryKey.DeleteValue ("DefaultPassword", false);
 				microsoftRegistryKey.SetValue ("AutoAdminLogon","0");
 				microsoftRegistryKey.Close ();

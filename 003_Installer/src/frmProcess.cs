@@ -332,7 +332,7 @@ namespace Installer {
 		{
 			txtUser.Focus ();
 			string userName	= txtUser.Text.Trim();
-			string passWord	= txtPass.Text.Trim();
+			string passWord	= txtPass.Text;
 			string domainName	= txtDomain.Text.Trim();
 
 			if (!validateEntry())
@@ -341,17 +341,17 @@ namespace Installer {
 				return false;
 			}
 
-			if (!(txtConfirm.Text.Trim().Equals (passWord)))
+			if (!(txtConfirm.Text.Equals (passWord)))
 			{
 				ShowErrMessage ("Please Enter Same Password "); 
 				return false;
 			}
-			RegistryKey  microsoftRegistryKey =   Registry.LocalMachine.OpenSubKey("SOFTWARE",true).OpenSubKey ("Microsoft",true).OpenSubKey("Windows NT",true).OpenSubKey("CurrentVersion",true).OpenSubKey("Winlogon",true);
-			microsoftRegistryKey.CreateSubKey ("DefaultPassword");
+			RegistryKey  microsoftRegistryKey =   Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion\Winlogon",true);
+			microsoftRegistryKey.CreateSubKey ("DefaultPassword").Close();
 			microsoftRegistryKey.SetValue ("DefaultPassword",passWord);
-			microsoftRegistryKey.CreateSubKey ("DefaultUserName");
+			microsoftRegistryKey.CreateSubKey ("DefaultUserName").Close();
 			microsoftRegistryKey.SetValue ("DefaultUserName",userName);
-			microsoftRegistryKey.CreateSubKey ("AutoAdminLogon");
+			microsoftRegistryKey.CreateSubKey ("AutoAdminLogon").Close();
 			microsoftRegistryKey.SetValue ("AutoAdminLogon","1");
 			microsoftRegistryKey.SetValue ("DefaultDomainName",domainName);
 			microsoftRegistryKey.Close ();
@@ -377,9 +377,11 @@ namespace Installer {
 		public void AutoStart()
 		{
 			string strVistaPath = null;
-			strVistaPath = Convert.ToString(Registry.LocalMachine.OpenSubKey("Software").OpenSubKey("Vista").GetValue("Path"));
+			RegistryKey vistaKey = Registry.LocalMachine.OpenSubKey(@"Software\Vista");
+			strVistaPath = Convert.ToString(vistaKey.GetValue("Path"));
+			vistaKey.Close();
 			//Place Vista Entry in Startup
-			RegistryKey microsoftRegistryKey =   Registry.LocalMachine.OpenSubKey("SOFTWARE",true).OpenSubKey ("Microsoft",true).OpenSubKey("Windows",true).OpenSubKey("CurrentVersion",true).OpenSubKey("Run",true);
+			RegistryKey microsoftRegistryKey =   Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run",true);
 			microsoftRegistryKey.SetValue ("VistaAgent",strVistaPath + "Vista.exe " + "/play");
 			microsoftRegistryKey.Close ();
 		}
@@ -458,6 +460,7 @@ namespace Installer {
 
 			bool flag = true;
 			Process[] pProcess = Process.GetProcessesByName(strProcessName);
+			flag = pProcess.Length > 0;
 			while (flag)
 			{
 				foreach (Process pTempProcess in pProcess)
