@@ -3,7 +3,7 @@
  * can't be had here). It plays nothing: for each window handle it keeps what it was told, answers
  * Native's matching getters from that, and prints one line for each call with its values.
  * It exports only the entry points that the control and the tests call.
- * Built by 005_FlashPlayerControlLibrary's project into libFPCPlayer.so.
+ * Built by FlashPlayerControlLibrary's project into libFPCPlayer.so.
  */
 #include <stdint.h>
 #include <stdio.h>
