@@ -15,26 +15,26 @@ namespace FlashPlayerControlLibrary
 
         public delegate void __Delegate_OnReadyStateChange(int newState);
         public event __Delegate_OnReadyStateChange OnReadyStateChange;
-        protected void raise_OnReadyStateChange(int i1)
+        protected void raise_OnReadyStateChange(int newState)
         {
             if (OnReadyStateChange != null)
-                OnReadyStateChange(i1);
+                OnReadyStateChange(newState);
         }
 
         public delegate void __Delegate_OnProgress(int percentDone);
         public event __Delegate_OnProgress OnProgress;
-        protected void raise_OnProgress(int i1)
+        protected void raise_OnProgress(int percentDone)
         {
             if (OnProgress != null)
-                OnProgress(i1);
+                OnProgress(percentDone);
         }
 
         public delegate void __Delegate_OnFSCommand(string command, string args);
         public event __Delegate_OnFSCommand OnFSCommand;
-        protected void raise_OnFSCommand(string i1, string i2)
+        protected void raise_OnFSCommand(string command, string args)
         {
             if (OnFSCommand != null)
-                OnFSCommand(i1, i2);
+                OnFSCommand(command, args);
         }
 
         public delegate Stream __Delegate_OnLoadExternalResource(string strRelativePath);
@@ -43,10 +43,10 @@ namespace FlashPlayerControlLibrary
         /// Returns the stream from the last subscribed handler when several are attached, and null
         /// when none is, so callers must handle a missing resource.
         /// </summary>
-        protected Stream raise_OnLoadExternalResource(string i1)
+        protected Stream raise_OnLoadExternalResource(string strRelativePath)
         {
             if (OnLoadExternalResource != null)
-                return OnLoadExternalResource(i1);
+                return OnLoadExternalResource(strRelativePath);
             return null;
         }
 

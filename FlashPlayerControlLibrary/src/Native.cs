@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace FlashPlayerControlLibrary
 {
-    #region Module
+    #region Native
 
     /// <summary>
     /// This holds the native entry points for the player, together with hand-written helpers for
@@ -19,7 +19,7 @@ namespace FlashPlayerControlLibrary
         /// </summary>
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int SendMessageA(HWND__* p0, uint p1, uint p2, int p3);
+        public static extern int SendMessageA(HWND__* hwnd, uint msg, uint wParam, int lParam);
 
         [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
@@ -28,161 +28,161 @@ namespace FlashPlayerControlLibrary
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern void delete(void* p0);
+        public static extern void delete(void* memory);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int GlobalUnlock(void* p0);
+        public static extern int GlobalUnlock(void* memory);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern void* GlobalLock(void* p0);
+        public static extern void* GlobalLock(void* memory);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int CreateStreamOnHGlobal(void* p0, int p1, IStream** p2);
+        public static extern int CreateStreamOnHGlobal(void* memory, int deleteOnRelease, IStream** stream);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern void* GlobalAlloc(uint p0, uint p1);
+        public static extern void* GlobalAlloc(uint flags, uint bytes);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern void* @new(uint p0);
-
-        [DllImport("FPCPlayer")]
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_SetZoomRect(HWND__* p0, int p1, int p2, int p3, int p4);
+        public static extern void* @new(uint size);
 
         [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_Zoom(HWND__* p0, int p1);
+        public static extern int FPC_SetZoomRect(HWND__* hwnd, int left, int top, int right, int bottom);
 
         [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_Pan(HWND__* p0, int p1, int p2, int p3);
+        public static extern int FPC_Zoom(HWND__* hwnd, int factor);
 
         [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_Play(HWND__* p0);
+        public static extern int FPC_Pan(HWND__* hwnd, int x, int y, int mode);
 
         [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_Stop(HWND__* p0);
+        public static extern int FPC_Play(HWND__* hwnd);
 
         [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_Back(HWND__* p0);
+        public static extern int FPC_Stop(HWND__* hwnd);
 
         [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_Forward(HWND__* p0);
+        public static extern int FPC_Back(HWND__* hwnd);
 
         [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_Rewind(HWND__* p0);
+        public static extern int FPC_Forward(HWND__* hwnd);
 
         [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_StopPlay(HWND__* p0);
+        public static extern int FPC_Rewind(HWND__* hwnd);
 
         [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GotoFrame(HWND__* p0, int p1);
-
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_CurrentFrame(HWND__* p0, int* p1);
+        public static extern int FPC_StopPlay(HWND__* hwnd);
 
         [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_IsPlaying(HWND__* p0, short* p1);
+        public static extern int FPC_GotoFrame(HWND__* hwnd, int frameNum);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PercentLoaded(HWND__* p0, int* p1);
-
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_FrameLoaded(HWND__* p0, int p1, short* p2);
-
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_FlashVersion(HWND__* p0, int* p1);
-
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetReadyState(HWND__* p0, int* p1);
-
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetTotalFrames(HWND__* p0, int* p1);
+        public static extern int FPC_CurrentFrame(HWND__* hwnd, int* frameNum);
 
         [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PutPlaying(HWND__* p0, short p1);
+        public static extern int FPC_IsPlaying(HWND__* hwnd, short* playing);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetPlaying(HWND__* p0, short* p1);
-
-        [DllImport("FPCPlayer")]
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PutQuality(HWND__* p0, int p1);
-
-        [DllImport("FPCPlayer")]
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetQuality(HWND__* p0, int* p1);
-
-        [DllImport("FPCPlayer")]
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PutScaleMode(HWND__* p0, int p1);
+        public static extern int FPC_PercentLoaded(HWND__* hwnd, int* percent);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetScaleMode(HWND__* p0, int* p1);
+        public static extern int FPC_FrameLoaded(HWND__* hwnd, int frameNum, short* loaded);
+
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_FlashVersion(HWND__* hwnd, int* version);
+
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_GetReadyState(HWND__* hwnd, int* state);
+
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_GetTotalFrames(HWND__* hwnd, int* frames);
 
         [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PutAlignMode(HWND__* p0, int p1);
+        public static extern int FPC_PutPlaying(HWND__* hwnd, short playing);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetAlignMode(HWND__* p0, int* p1);
-
-        [DllImport("FPCPlayer")]
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PutBackgroundColor(HWND__* p0, int p1);
-
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetBackgroundColor(HWND__* p0, int* p1);
+        public static extern int FPC_GetPlaying(HWND__* hwnd, short* playing);
 
         [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PutLoop(HWND__* p0, short p1);
+        public static extern int FPC_PutQuality(HWND__* hwnd, int quality);
+
+        [DllImport("FPCPlayer")]
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_GetQuality(HWND__* hwnd, int* quality);
+
+        [DllImport("FPCPlayer")]
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_PutScaleMode(HWND__* hwnd, int scaleMode);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetLoop(HWND__* p0, short* p1);
+        public static extern int FPC_GetScaleMode(HWND__* hwnd, int* scaleMode);
+
+        [DllImport("FPCPlayer")]
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_PutAlignMode(HWND__* hwnd, int alignMode);
+
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_GetAlignMode(HWND__* hwnd, int* alignMode);
+
+        [DllImport("FPCPlayer")]
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_PutBackgroundColor(HWND__* hwnd, int color);
+
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_GetBackgroundColor(HWND__* hwnd, int* color);
+
+        [DllImport("FPCPlayer")]
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_PutLoop(HWND__* hwnd, short loop);
+
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_GetLoop(HWND__* hwnd, short* loop);
 
         /// <summary>
         /// The string getters that take a ushort* and a uint* appear to use a buffer plus a length
@@ -191,99 +191,99 @@ namespace FlashPlayerControlLibrary
         [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetMovieW(HWND__* p0, ushort* p1, uint* p2);
+        public static extern int FPC_GetMovieW(HWND__* hwnd, ushort* buffer, uint* size);
 
         [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PutFrameNum(HWND__* p0, int p1);
+        public static extern int FPC_PutFrameNum(HWND__* hwnd, int frameNum);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetFrameNum(HWND__* p0, int* p1);
+        public static extern int FPC_GetFrameNum(HWND__* hwnd, int* frameNum);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetWModeW(HWND__* p0, ushort* p1, uint* p2);
+        public static extern int FPC_GetWModeW(HWND__* hwnd, ushort* buffer, uint* size);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetSAlignW(HWND__* p0, ushort* p1, uint* p2);
-
-        [DllImport("FPCPlayer")]
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PutMenu(HWND__* p0, short p1);
-
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetMenu(HWND__* p0, short* p1);
-
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern void _com_issue_error(int p0);
-
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern ushort* SysAllocString(ushort* p0);
-
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetBaseW(HWND__* p0, ushort* p1, uint* p2);
-
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetScaleW(HWND__* p0, ushort* p1, uint* p2);
+        public static extern int FPC_GetSAlignW(HWND__* hwnd, ushort* buffer, uint* size);
 
         [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PutDeviceFont(HWND__* p0, short p1);
+        public static extern int FPC_PutMenu(HWND__* hwnd, short menu);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetDeviceFont(HWND__* p0, short* p1);
+        public static extern int FPC_GetMenu(HWND__* hwnd, short* menu);
+
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern void _com_issue_error(int hr);
+
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern ushort* SysAllocString(ushort* source);
+
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_GetBaseW(HWND__* hwnd, ushort* buffer, uint* size);
+
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_GetScaleW(HWND__* hwnd, ushort* buffer, uint* size);
 
         [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PutEmbedMovie(HWND__* p0, short p1);
+        public static extern int FPC_PutDeviceFont(HWND__* hwnd, short deviceFont);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetEmbedMovie(HWND__* p0, short* p1);
+        public static extern int FPC_GetDeviceFont(HWND__* hwnd, short* deviceFont);
+
+        [DllImport("FPCPlayer")]
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_PutEmbedMovie(HWND__* hwnd, short embedMovie);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetBGColorW(HWND__* p0, ushort* p1, uint* p2);
+        public static extern int FPC_GetEmbedMovie(HWND__* hwnd, short* embedMovie);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetQuality2W(HWND__* p0, ushort* p1, uint* p2);
+        public static extern int FPC_GetBGColorW(HWND__* hwnd, ushort* buffer, uint* size);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern void SysFreeString(ushort* p0);
+        public static extern int FPC_GetQuality2W(HWND__* hwnd, ushort* buffer, uint* size);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetSWRemoteW(HWND__* p0, ushort* p1, uint* p2);
+        public static extern void SysFreeString(ushort* bstr);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetStackingW(HWND__* p0, ushort* p1, uint* p2);
+        public static extern int FPC_GetSWRemoteW(HWND__* hwnd, ushort* buffer, uint* size);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetFlashVarsW(HWND__* p0, ushort* p1, uint* p2);
+        public static extern int FPC_GetStackingW(HWND__* hwnd, ushort* buffer, uint* size);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetAllowScriptAccessW(HWND__* p0, ushort* p1, uint* p2);
+        public static extern int FPC_GetFlashVarsW(HWND__* hwnd, ushort* buffer, uint* size);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetMovieDataW(HWND__* p0, ushort* p1, uint* p2);
+        public static extern int FPC_GetAllowScriptAccessW(HWND__* hwnd, ushort* buffer, uint* size);
+
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_GetMovieDataW(HWND__* hwnd, ushort* buffer, uint* size);
 
         /// <summary>
         /// This returns the version as a packed unsigned integer. The encoding is not shown here.
@@ -301,7 +301,7 @@ namespace FlashPlayerControlLibrary
         [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern void FPCSetAudioEnabled(int p0);
+        public static extern void FPCSetAudioEnabled(int enable);
 
         [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
@@ -314,122 +314,122 @@ namespace FlashPlayerControlLibrary
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int InterlockedDecrement(int* p0);
+        public static extern int InterlockedDecrement(int* addend);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_TGetPropertyAsNumberW(HWND__* p0, ushort* p1, int p2, double* p3);
-
-        [DllImport("FPCPlayer")]
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PutMovieW(HWND__* p0, ushort* p1);
-
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PutWModeW(HWND__* p0, ushort* p1);
-
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PutSAlignW(HWND__* p0, ushort* p1);
-
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PutBaseW(HWND__* p0, ushort* p1);
-
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PutScaleW(HWND__* p0, ushort* p1);
-
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PutBGColorW(HWND__* p0, ushort* p1);
-
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PutQuality2W(HWND__* p0, ushort* p1);
-
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PutSWRemoteW(HWND__* p0, ushort* p1);
-
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PutStackingW(HWND__* p0, ushort* p1);
-
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PutFlashVarsW(HWND__* p0, ushort* p1);
-
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PutAllowScriptAccessW(HWND__* p0, ushort* p1);
-
-        [System.Security.SuppressUnmanagedCodeSecurity]
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_PutMovieDataW(HWND__* p0, ushort* p1);
+        public static extern int FPC_TGetPropertyAsNumberW(HWND__* hwnd, ushort* target, int property, double* value);
 
         [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_LoadMovieW(HWND__* p0, int p1, ushort* p2);
+        public static extern int FPC_PutMovieW(HWND__* hwnd, ushort* path);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_TGotoFrameW(HWND__* p0, ushort* p1, int p2);
+        public static extern int FPC_PutWModeW(HWND__* hwnd, ushort* value);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_TGotoLabelW(HWND__* p0, ushort* p1, ushort* p2);
+        public static extern int FPC_PutSAlignW(HWND__* hwnd, ushort* value);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_TCurrentFrameW(HWND__* p0, ushort* p1, int* p2);
+        public static extern int FPC_PutBaseW(HWND__* hwnd, ushort* value);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_TCurrentLabelW(HWND__* p0, ushort* p1, ushort* p2, uint* p3);
+        public static extern int FPC_PutScaleW(HWND__* hwnd, ushort* value);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_TPlayW(HWND__* p0, ushort* p1);
+        public static extern int FPC_PutBGColorW(HWND__* hwnd, ushort* value);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_TStopPlayW(HWND__* p0, ushort* p1);
+        public static extern int FPC_PutQuality2W(HWND__* hwnd, ushort* value);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_SetVariableW(HWND__* p0, ushort* p1, ushort* p2);
+        public static extern int FPC_PutSWRemoteW(HWND__* hwnd, ushort* value);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_GetVariableW(HWND__* p0, ushort* p1, ushort* p2, uint* p3);
+        public static extern int FPC_PutStackingW(HWND__* hwnd, ushort* value);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_TSetPropertyW(HWND__* p0, ushort* p1, int p2, ushort* p3);
+        public static extern int FPC_PutFlashVarsW(HWND__* hwnd, ushort* value);
+
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_PutAllowScriptAccessW(HWND__* hwnd, ushort* value);
+
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_PutMovieDataW(HWND__* hwnd, ushort* value);
 
         [DllImport("FPCPlayer")]
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_TGetPropertyW(HWND__* p0, ushort* p1, int p2, ushort* p3, uint* p4);
+        public static extern int FPC_LoadMovieW(HWND__* hwnd, int layer, ushort* path);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_TCallFrameW(HWND__* p0, ushort* p1, int p2);
+        public static extern int FPC_TGotoFrameW(HWND__* hwnd, ushort* target, int frameNum);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_TCallLabelW(HWND__* p0, ushort* p1, ushort* p2);
+        public static extern int FPC_TGotoLabelW(HWND__* hwnd, ushort* target, ushort* label);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_TSetPropertyNumW(HWND__* p0, ushort* p1, int p2, double p3);
+        public static extern int FPC_TCurrentFrameW(HWND__* hwnd, ushort* target, int* frameNum);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int FPC_TGetPropertyNumW(HWND__* p0, ushort* p1, int p2, double* p3);
+        public static extern int FPC_TCurrentLabelW(HWND__* hwnd, ushort* target, ushort* buffer, uint* size);
+
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_TPlayW(HWND__* hwnd, ushort* target);
+
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_TStopPlayW(HWND__* hwnd, ushort* target);
+
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_SetVariableW(HWND__* hwnd, ushort* name, ushort* value);
+
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_GetVariableW(HWND__* hwnd, ushort* name, ushort* buffer, uint* size);
+
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_TSetPropertyW(HWND__* hwnd, ushort* target, int property, ushort* value);
+
+        [DllImport("FPCPlayer")]
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_TGetPropertyW(HWND__* hwnd, ushort* target, int property, ushort* buffer, uint* size);
+
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_TCallFrameW(HWND__* hwnd, ushort* target, int frameNum);
+
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_TCallLabelW(HWND__* hwnd, ushort* target, ushort* label);
+
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_TSetPropertyNumW(HWND__* hwnd, ushort* target, int property, double value);
+
+        [System.Security.SuppressUnmanagedCodeSecurity]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        public static extern int FPC_TGetPropertyNumW(HWND__* hwnd, ushort* target, int property, double* value);
 
         /// <summary>
         /// The message name is a null-terminated ANSI string. The returned id is shared by every
@@ -437,23 +437,23 @@ namespace FlashPlayerControlLibrary
         /// </summary>
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern uint RegisterWindowMessageA(sbyte* p0);
+        public static extern uint RegisterWindowMessageA(sbyte* name);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int InterlockedIncrement(int* p0);
+        public static extern int InterlockedIncrement(int* addend);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern int VariantCopy(tagVARIANT* p0, tagVARIANT* p1);
+        public static extern int VariantCopy(tagVARIANT* dest, tagVARIANT* source);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern void VariantInit(tagVARIANT* p0);
+        public static extern void VariantInit(tagVARIANT* variant);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        public static extern void* LocalFree(void* p0);
+        public static extern void* LocalFree(void* memory);
 
         [System.Security.SuppressUnmanagedCodeSecurity]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
