@@ -83,10 +83,8 @@ namespace D3DLibrary {
 
 				// The device renders into the PictureBox. The font below is built on it, so the
 				// device must exist first.
-				this.device = new Device(0,
+				this.device = new Device(adapterOrd,
 					DeviceType.Hardware, this.pictureBox1, createFlags, pparams);
-
-				FontDescription fd = new FontDescription();
 
 				this.defFont = new Microsoft.DirectX.Direct3D.Font(device, this.font);
 

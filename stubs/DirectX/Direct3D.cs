@@ -26,9 +26,6 @@ namespace Microsoft.DirectX.Direct3D {
 		public bool EnableAutoDepthStencil;
 	}
 
-	public struct FontDescription {
-	}
-
 	public class Sprite {
 	}
 
