@@ -51,7 +51,7 @@ namespace Installer
 
 		private void InfoMessage(string strMessage)
 		{
-			MessageBox.Show((IWin32Window) null, strMessage, null, MessageBoxButtons.OK, MessageBoxIcon.Information);
+			MessageBox.Show(null, strMessage, null, MessageBoxButtons.OK, MessageBoxIcon.Information);
 		}
 
 		#region  Registry related methods
@@ -61,11 +61,11 @@ namespace Installer
 
 			try 
 			{
-				RegistryKey microsoftRegistryKey =   Registry.LocalMachine.OpenSubKey(@"Software\Vista",true);
+				RegistryKey vistaKey =   Registry.LocalMachine.OpenSubKey(@"Software\Vista",true);
 				// installed date
-				microsoftRegistryKey.SetValue("Date",Encryption((System.DateTime.Now.ToFileTime()).ToString()));
-				microsoftRegistryKey.SetValue("Version",Encryption(version.ToString()));
-				microsoftRegistryKey.Close();
+				vistaKey.SetValue("Date",Encryption((System.DateTime.Now.ToFileTime()).ToString()));
+				vistaKey.SetValue("Version",Encryption(version.ToString()));
+				vistaKey.Close();
 			}
 			catch { throw; }
 		}
@@ -83,21 +83,21 @@ namespace Installer
 			try
 			{
 				// Remove Vista from Startup
-				RegistryKey microsoftRegistryKey1 =   Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run" , true);
+				RegistryKey runKey =   Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run" , true);
 				RegistryKey vistaEntry = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Vista" , true);
-				microsoftRegistryKey1.DeleteValue ("VistaAgent" , false);
+				runKey.DeleteValue ("VistaAgent" , false);
 
 				vistaEntry.DeleteValue ("Date" , false);
 				vistaEntry.DeleteValue ("Version" , false);
-				microsoftRegistryKey1.Close();
+				runKey.Close();
 				vistaEntry.Close();
 				// Remove default login entry
 
-				RegistryKey microsoftRegistryKey =   Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion\Winlogon",true);
-				microsoftRegistryKey.DeleteSubKey ("DefaultPassword", false);
-				microsoftRegistryKey.DeleteValue ("DefaultPassword", false);
-				microsoftRegistryKey.SetValue ("AutoAdminLogon","0");
-				microsoftRegistryKey.Close ();
+				RegistryKey winlogonKey =   Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion\Winlogon",true);
+				winlogonKey.DeleteSubKey ("DefaultPassword", false);
+				winlogonKey.DeleteValue ("DefaultPassword", false);
+				winlogonKey.SetValue ("AutoAdminLogon","0");
+				winlogonKey.Close ();
 				
 			}
 			catch {}

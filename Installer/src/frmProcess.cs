@@ -346,15 +346,15 @@ namespace Installer {
 				ShowErrMessage ("Please Enter Same Password "); 
 				return false;
 			}
-			RegistryKey  microsoftRegistryKey =   Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion\Winlogon",true);
-			microsoftRegistryKey.CreateSubKey ("DefaultPassword").Close();
-			microsoftRegistryKey.SetValue ("DefaultPassword",passWord);
-			microsoftRegistryKey.CreateSubKey ("DefaultUserName").Close();
-			microsoftRegistryKey.SetValue ("DefaultUserName",userName);
-			microsoftRegistryKey.CreateSubKey ("AutoAdminLogon").Close();
-			microsoftRegistryKey.SetValue ("AutoAdminLogon","1");
-			microsoftRegistryKey.SetValue ("DefaultDomainName",domainName);
-			microsoftRegistryKey.Close ();
+			RegistryKey  winlogonKey =   Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion\Winlogon",true);
+			winlogonKey.CreateSubKey ("DefaultPassword").Close();
+			winlogonKey.SetValue ("DefaultPassword",passWord);
+			winlogonKey.CreateSubKey ("DefaultUserName").Close();
+			winlogonKey.SetValue ("DefaultUserName",userName);
+			winlogonKey.CreateSubKey ("AutoAdminLogon").Close();
+			winlogonKey.SetValue ("AutoAdminLogon","1");
+			winlogonKey.SetValue ("DefaultDomainName",domainName);
+			winlogonKey.Close ();
 			
 			return true;
 		}
@@ -381,9 +381,9 @@ namespace Installer {
 			strVistaPath = Convert.ToString(vistaKey.GetValue("Path"));
 			vistaKey.Close();
 			//Place Vista Entry in Startup
-			RegistryKey microsoftRegistryKey =   Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run",true);
-			microsoftRegistryKey.SetValue ("VistaAgent",strVistaPath + "Vista.exe " + "/play");
-			microsoftRegistryKey.Close ();
+			RegistryKey runKey =   Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run",true);
+			runKey.SetValue ("VistaAgent",strVistaPath + "Vista.exe " + "/play");
+			runKey.Close ();
 		}
 	
 		#endregion
@@ -426,19 +426,19 @@ namespace Installer {
 		
 		private void ShowErrMessage(string strMessage)
 		{
-			MessageBox.Show((IWin32Window) null, strMessage, null, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			MessageBox.Show(null, strMessage, null, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 		}
 
 		private void ShowMessage(string strMessage)
 		{
-			MessageBox.Show((IWin32Window) null, strMessage, null,MessageBoxButtons.OK , MessageBoxIcon.Information);
+			MessageBox.Show(null, strMessage, null,MessageBoxButtons.OK , MessageBoxIcon.Information);
 		}
 
-		private void EnNextButton(bool boolValue)
+		private void EnNextButton(bool disable)
 		{
-			if (boolValue == false)
+			if (disable == false)
 				btnNext.Enabled = true;
-			else if (boolValue == true)
+			else if (disable == true)
 				btnNext.Enabled = false;
 		}
 
@@ -486,8 +486,8 @@ namespace Installer {
 				//regirser flash ocx
 				string strOcxPath = System.Reflection.Assembly.GetExecutingAssembly().Location;
 				strOcxPath = strOcxPath.Substring(0,Assembly.GetExecutingAssembly().Location.IndexOf("installer.dll", StringComparison.OrdinalIgnoreCase));
-				Process prDNetFourtyFramework = Process.Start("Regsvr32",@"/s" + '\x0020' + '\x0022' + strOcxPath + "Flash.ocx" + '\x0022');
-				prDNetFourtyFramework.WaitForExit();
+				Process prRegsvr32 = Process.Start("Regsvr32",@"/s" + '\x0020' + '\x0022' + strOcxPath + "Flash.ocx" + '\x0022');
+				prRegsvr32.WaitForExit();
 			}
 			catch(System.Exception exp)
 			{
