@@ -10,14 +10,14 @@ namespace PPViewVersion
             {
                 if (arg.Length == 0)
                     return;
-                RegistryKey reg1 = Registry.LocalMachine.OpenSubKey("SOFTWARE", true);
-                RegistryKey reg2 = reg1.OpenSubKey("Microsoft", true);
-                RegistryKey reg3 = reg2.OpenSubKey("office", true);
-                RegistryKey reg4 = reg3.OpenSubKey("8.0", true);
-                RegistryKey reg5 = reg4.OpenSubKey("PowerPoint");
-                RegistryKey reg6 = reg5.OpenSubKey("Viewer", true);
-                RegistryKey reg7 = reg6.OpenSubKey("8.0", true);
-                if (Convert.ToString(reg7.GetValue("Version").ToString()) == "8.0")
+                RegistryKey softwareKey = Registry.LocalMachine.OpenSubKey("SOFTWARE", true);
+                RegistryKey microsoftKey = softwareKey.OpenSubKey("Microsoft", true);
+                RegistryKey officeKey = microsoftKey.OpenSubKey("office", true);
+                RegistryKey office8Key = officeKey.OpenSubKey("8.0", true);
+                RegistryKey powerPointKey = office8Key.OpenSubKey("PowerPoint");
+                RegistryKey viewerKey = powerPointKey.OpenSubKey("Viewer", true);
+                RegistryKey viewer8Key = viewerKey.OpenSubKey("8.0", true);
+                if (viewer8Key.GetValue("Version").ToString() == "8.0")
                     return;
                 
                                 System.Diagnostics.Process.Start(arg[0]).WaitForExit();                
